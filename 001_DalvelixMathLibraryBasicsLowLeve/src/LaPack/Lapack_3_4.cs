@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security;
 using Dalvelix.BasicComponents;
+using Dalvelix.MathLibrary.Basics.BLAS;
 using Dalvelix.MathLibrary.Basics.LowLevel.LaPack;
 
 namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
@@ -300,7 +301,7 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
 
         [SuppressUnmanagedCodeSecurity]
         [DllImport("libLapack3_4.dll", EntryPoint = "DGETRF", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void _dgetrf(ref Int32 m, ref Int32 n, ref Int32 lda, IntPtr a, IntPtr iPivot, ref Int32 info);
+        private static extern void _dgetrf(ref Int32 m, ref Int32 n, IntPtr a, ref Int32 lda, IntPtr iPivot, ref Int32 info);
 
         /// <summary>
         /// LU factorization with leading dimension m; iPivot must hold min(m,n) one-based pivot
@@ -313,9 +314,8 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
             {
                 fixed (int* pp = iPivot)
                 {
-                    // The native declaration puts lda before the matrix pointer, so the arguments
-                    // follow that declared order.
-                    _dgetrf(ref m, ref n, ref m, (IntPtr)ap, (IntPtr)pp, ref res);
+                    // LAPACK's order: M, N, A, LDA, IPIV, INFO.
+                    _dgetrf(ref m, ref n, (IntPtr)ap, ref m, (IntPtr)pp, ref res);
                 }
             }
             if (res != 0)
@@ -622,12 +622,13 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
         private static extern void _dgbsv(ref Int32 n, ref Int32 kl, ref Int32 ku, ref Int32 nrhs, IntPtr ab, ref Int32 ldab, IntPtr ipiv, IntPtr b, ref Int32 ldb, ref Int32 info);
 
         /// <summary>
-        /// a must be in band storage with ldab rows, and the native routine uses the top kl rows as
-        /// fill-in space; b has n entries.
+        /// a must be in band storage with ldab = 2*kl+ku+1 rows per column: the top kl rows are
+        /// fill-in space for the native routine, and entry (i,j) of the matrix stands in row
+        /// kl+ku+i-j of column j (zero-based); b has n entries.
         /// </summary>
         public unsafe void dgbsv(int n, int kl, int ku, double[] a, double[] b, int[] ipivot)
         {
-            int nrhs = 1, ldab = ku + kl + 1, info = 0;
+            int nrhs = 1, ldab = 2 * kl + ku + 1, info = 0;
             fixed (double* ap = a, bp = b)
             {
                 fixed (int* ip = ipivot)
