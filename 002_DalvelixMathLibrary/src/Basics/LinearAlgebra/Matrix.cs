@@ -11,7 +11,7 @@ namespace Dalvelix.MathLibrary.Basics.LinearAlgebra
     #endregion
 
     /// <summary>
-    /// Derived types fill the counts and m_Data. Dispose releases m_Data to ArrayMemoryPoolOld.
+    /// Derived types fill the counts and m_Data. Dispose releases m_Data to ArrayMemoryPool.
     /// </summary>
     public abstract class Matrix : IDisposable
     {
@@ -79,7 +79,7 @@ namespace Dalvelix.MathLibrary.Basics.LinearAlgebra
             {
                 // Registering twice would hand the same array to the pool twice, so m_Disposed
                 // guards this. The finalizer path (disposing false) registers nothing.
-                ArrayMemoryPoolOld.RegisterObject(m_Data);
+                ArrayMemoryPool.RegisterObject(m_Data);
 
                 // Nulling makes any later element access through this matrix throw instead of
                 // reaching pooled storage.

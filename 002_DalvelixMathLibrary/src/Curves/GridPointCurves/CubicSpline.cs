@@ -41,11 +41,10 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
         public void GetsCoefficientsReferences(out double[] coefficientsB, out double[] coefficientsC, out double[] coefficientsD)
         {
             int numberOfIntervals = m_GridPointCount - 1;
-            // C needs n entries for the solve, but the pool is asked for n-1; ReInitialize then
-            // writes C[n-1].
-            ArrayMemoryPoolOld.Realloc(ref m_CoefficientsB, numberOfIntervals, 5);
-            ArrayMemoryPoolOld.Realloc(ref m_CoefficientsC, numberOfIntervals, 5);
-            ArrayMemoryPoolOld.Realloc(ref m_CoefficientsD, numberOfIntervals, 5);
+            // C needs n entries for the solve, since ReInitialize writes C[n-1].
+            ArrayMemoryPool.Realloc(ref m_CoefficientsB, numberOfIntervals, 5);
+            ArrayMemoryPool.Realloc(ref m_CoefficientsC, m_GridPointCount, 5);
+            ArrayMemoryPool.Realloc(ref m_CoefficientsD, numberOfIntervals, 5);
             coefficientsB = m_CoefficientsB;
             coefficientsC = m_CoefficientsC;
             coefficientsD = m_CoefficientsD;

@@ -246,13 +246,13 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
             if (m_ParameterChanged || (state & ShiftableGridPointCurveState.LabelsChanged) == ShiftableGridPointCurveState.LabelsChanged)
             {
                 m_ParameterChanged = false;
-                ArrayMemoryPoolOld.Realloc(ref m_DiagonalElements, numberOfGridPoints, 5);
-                ArrayMemoryPoolOld.Realloc(ref m_SubDiagonalElements, numberOfIntervals, 5);
-                ArrayMemoryPoolOld.Realloc(ref m_SuperDiagonalElements, numberOfIntervals, 5);
+                ArrayMemoryPool.Realloc(ref m_DiagonalElements, numberOfGridPoints, 5);
+                ArrayMemoryPool.Realloc(ref m_SubDiagonalElements, numberOfIntervals, 5);
+                ArrayMemoryPool.Realloc(ref m_SuperDiagonalElements, numberOfIntervals, 5);
                 // The second super-diagonal holds dgttrf fill-in from pivoting and needs n-2
                 // entries; with two grid points that length is zero.
-                ArrayMemoryPoolOld.Realloc(ref m_SecondSuperDiagonalElements, numberOfIntervals - 1, 5);
-                ArrayMemoryPoolOld.Realloc(ref m_PivotIndices, numberOfGridPoints, 5);
+                ArrayMemoryPool.Realloc(ref m_SecondSuperDiagonalElements, numberOfIntervals - 1, 5);
+                ArrayMemoryPool.Realloc(ref m_PivotIndices, numberOfGridPoints, 5);
                 // This variable holds the previous interval width h[i-1], not a count.
                 gridPointCountCore = doubleLabels[1] - doubleLabels[0];
                 for (int nonLastLeftIndex = 1; nonLastLeftIndex < numberOfIntervals; ++nonLastLeftIndex)
