@@ -14,5 +14,7 @@ namespace Dalvelix.BasicComponents
         public const string ArgumentIsInvalidForObject = "{0} is invalid for {1}.";
 
         public const string ObjectIsInvalid = "{0} is invalid: {1}.";
+
+        public const string ArgumentOutOfRangeGreater = "{0} must be greater than {1}.";
     }
 }

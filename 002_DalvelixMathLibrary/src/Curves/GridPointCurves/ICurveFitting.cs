@@ -27,6 +27,11 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
 
         void MarkAsGridPointChanged();
 
+        /// <summary>
+        /// How many grid points to the left of the given one a change of it influences.
+        /// </summary>
+        int GetLeftLocalnessLevel(int gridPointIndex, int numberOfGridPoints);
+
         void ReInitialize(double[] doubleLabels, double[] values, int gridPointCount, ShiftableGridPointCurveState state);
 
         void GetNeededGridPointIndicesForReInitialization(int labelCount, int gridPointStartIndex, int gridPointCount, out int firstNeededGridPointIndex, out int lastNeededGridPointIndex);
