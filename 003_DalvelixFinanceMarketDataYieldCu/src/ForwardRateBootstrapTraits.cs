@@ -1,331 +1,46 @@
 using System;
 
+using Dalvelix.MathLibrary;
 using Dalvelix.MathLibrary.GridPointCurves;
-using Dalvelix.BasicComponents;
-using Dalvelix.BasicComponents.Containers;
-using Dalvelix.BasicComponents.Logging;
-using Dalvelix.BasicComponents.Utilities;
-using Dalvelix.Finance.MarketData.YieldCurves.Instruments;
 
 namespace Dalvelix.Finance.MarketData.YieldCurves
 {
 	/// <summary>
 	/// Bootstrap traits that hold the curve as instantaneous forward rates f(t), so the
 	/// zero-coupon bond value is exp(-integral of f from 0 to t) and the zero rate that integral
-	/// over t.
+	/// over t. An added price P at t is stored as -ln(P)/t, the mean of f up to t, so it is met
+	/// only where f is flat up to t.
 	/// </summary>
-	class ForwardRateBootstrapTraits : BootstrapTraits
+	class ForwardRateBootstrapTraits : RateBootstrapTraits
 	{
-		private IdentifierString m_Name;
-		private Func<DateTime, Currency, IBootstrapTraits> m_CreateMethod;
-		private FittingQuality m_FittingQuality;
-
-		/// <summary>
-		/// Fit through grid points; each grid value is the forward rate f of an instrument, added
-		/// as -ln(P)/t of its price P. There is no anchor point at time 0.
-		/// </summary>
-		class ExactCurve : IBootstrapTraits
+		protected internal ForwardRateBootstrapTraits(GridPointCurve.Interpolator interpolator, GridPointCurve.Extrapolator extrapolator) : base("Forward rate", false, interpolator, extrapolator)
 		{
-			private IGridPointCurve<IYieldCurveInstrument> m_GridPointCurve;
-
-			private ForwardRateBootstrapTraits m_Factory;
-
-			internal ExactCurve(DateTime referenceDate, Currency currency, IGridPointCurveFactory<IYieldCurveInstrument> gridPointCurveFactory, ForwardRateBootstrapTraits forwardRateBootstrapTraits)
-			{
-				m_Factory = forwardRateBootstrapTraits;
-
-				m_GridPointCurve = gridPointCurveFactory.Create();
-
-				Currency = currency;
-				ReferenceDate = referenceDate;
-				Instruments = new YieldCurveInstrumentCollection(m_GridPointCurve.GridPointLabels);
-			}
-
-			public bool IsOperable { get { return m_GridPointCurve.IsOperable; } }
-
-			public BootstrapTraits Factory { get { return m_Factory; } }
-
-			public Currency Currency { get; private set; }
-
-			public DateTime ReferenceDate { get; private set; }
-
-			public YieldCurveInstrumentCollection Instruments { get; private set; }
-
-			public System.Collections.Generic.IList<double> GridPointTimes
-			{
-				get { return m_GridPointCurve.GridPointArguments; }
-			}
-
-			public InfoOutputDetailLevel InfoOutputDetailLevel { get { return InfoOutputDetailLevel.Full; } }
-
-			public int Add(IYieldCurveInstrument yieldCurveInstrument, double zeroCouponBondPrice, out bool exactValueAdded)
-			{
-				// -ln(P)/t is the mean of f up to t, so the price is met only where f is flat up to t.
-				exactValueAdded = false;
-
-				double t = ReferenceDate.GetRawDistanceTo(yieldCurveInstrument.Maturity);
-				return m_GridPointCurve.Add(yieldCurveInstrument, t, -Math.Log(zeroCouponBondPrice) / t);
-			}
-
-			public void AddRange(System.Collections.Generic.IEnumerable<IYieldCurveInstrument> yieldCurveInstruments)
-			{
-				throw new NotSupportedException();
-			}
-
-			public int GetLeftLocalnessLevel(int gridPointIndex)
-			{
-				return m_GridPointCurve.GetLeftLocalnessLevel(gridPointIndex);
-			}
-
-			public double GetValue(double t)
-			{
-				return GetZeroRate(t);
-			}
-
-			public double GetZCBondValue(double t)
-			{
-				return Math.Exp(-m_GridPointCurve.GetIntegral(0.0, t));
-			}
-
-			public double GetZeroRate(double t)
-			{
-				// The zero rate divides by t, so times within 1E-8 of zero are rejected.
-				if (Math.Abs(t) < 1E-8)
-				{
-					throw new ArgumentOutOfRangeException("t", string.Format(Dalvelix.BasicComponents.ExceptionMessages.ArgumentOutOfRangeGreater, "t", 0.0));
-				}
-
-				return m_GridPointCurve.GetIntegral(0.0, t) / t;
-			}
-
-			public double GetForwardRate(double t)
-			{
-				return m_GridPointCurve.GetValue(t);
-			}
-
-			public void SetValue(int gridPointIndex, double value)
-			{
-				m_GridPointCurve.SetValue(gridPointIndex, value);
-			}
-
-			public void Update(ILoggerStream loggerStream = null)
-			{
-				m_GridPointCurve.Update();
-			}
-
-			public bool TrySetInfoOutputDetailLevel(InfoOutputDetailLevel infoOutputDetailLevel)
-			{
-				return infoOutputDetailLevel == InfoOutputDetailLevel.Full;
-			}
-
-			public void FillInfoOutput(InfoOutput infoOutput, string categoryName = "General")
-			{
-				m_GridPointCurve.FillInfoOutput(infoOutput, categoryName);
-			}
 		}
 
-		/// <summary>
-		/// Fits a parametric forward rate model to all instruments at once. Instruments are kept
-		/// sorted by raw maturity, and the model is refitted on Update.
-		/// </summary>
-		class ParametricCurve : IBootstrapTraits
+		protected internal ForwardRateBootstrapTraits(YieldCurve.Parametrisation.ForwardRate parametrization)
+			: base("Forward rate", parametrization, bootstrapTraits => parametrization.Create(bootstrapTraits))
 		{
-			private IYieldCurveDataFitting m_CurveDataFitting;
-			private GridPointCurve.State m_State = GridPointCurve.State.Different;
-
-			private System.Collections.Generic.IList<double> m_Maturities;
-			private System.Collections.Generic.IList<IYieldCurveInstrument> m_Instruments;
-
-			private ForwardRateBootstrapTraits m_Factory;
-
-			internal ParametricCurve(DateTime referenceDate, Currency currency, YieldCurve.Parametrisation.ForwardRate parametrization, ForwardRateBootstrapTraits forwardRateBootstrapTraits)
-			{
-				m_Factory = forwardRateBootstrapTraits;
-
-				m_CurveDataFitting = parametrization.Create(this);
-
-				m_Maturities = new System.Collections.Generic.List<double>();
-				m_Instruments = new System.Collections.Generic.List<IYieldCurveInstrument>();
-
-				Currency = currency;
-				ReferenceDate = referenceDate;
-
-				GridPointTimes = new System.Collections.ObjectModel.ReadOnlyCollection<double>(m_Maturities);
-				Instruments = new YieldCurveInstrumentCollection(m_Instruments);
-			}
-
-			public bool IsOperable { get { return (m_State == GridPointCurve.State.Updated) && (m_Maturities.Count >= 2) && m_CurveDataFitting.IsOperable; } }
-
-			public BootstrapTraits Factory { get { return m_Factory; } }
-
-			public Currency Currency { get; private set; }
-
-			public DateTime ReferenceDate { get; private set; }
-
-			public YieldCurveInstrumentCollection Instruments { get; private set; }
-
-			public System.Collections.Generic.IList<double> GridPointTimes { get; private set; }
-
-			public InfoOutputDetailLevel InfoOutputDetailLevel { get { return InfoOutputDetailLevel.Full; } }
-
-			public int Add(IYieldCurveInstrument yieldCurveInstrument, double zeroCouponBondPrice, out bool exactValueAdded)
-			{
-				throw new NotSupportedException();
-			}
-
-			public void AddRange(System.Collections.Generic.IEnumerable<IYieldCurveInstrument> yieldCurveInstruments)
-			{
-				foreach (IYieldCurveInstrument curveInstrument in yieldCurveInstruments)
-				{
-					double rawMaturity = ReferenceDate.GetRawDistanceTo(curveInstrument.Maturity);
-					int index = m_Maturities.BinarySearch(rawMaturity);
-					if (index < 0)
-					{
-						index = ~index;
-					}
-					m_Instruments.Insert(index, curveInstrument);
-					m_Maturities.Insert(index, rawMaturity);
-				}
-				m_State = GridPointCurve.State.Different;
-			}
-
-			public int GetLeftLocalnessLevel(int gridPointIndex)
-			{
-				return m_CurveDataFitting.Factory.GetLeftLocalnessLevel(m_CurveDataFitting.GridPointCount, gridPointIndex);
-			}
-
-			public double GetValue(double t)
-			{
-				return GetZeroRate(t);
-			}
-
-			public double GetZCBondValue(double t)
-			{
-				return Math.Exp(-m_CurveDataFitting.GetIntegral(0.0, t));
-			}
-
-			public double GetZeroRate(double t)
-			{
-				if (Math.Abs(t) < 1E-8)
-				{
-					throw new ArgumentOutOfRangeException("t", string.Format(Dalvelix.BasicComponents.ExceptionMessages.ArgumentOutOfRangeGreater, "t", 0.0));
-				}
-
-				return m_CurveDataFitting.GetIntegral(0.0, t) / t;
-			}
-
-			public double GetForwardRate(double t)
-			{
-				return m_CurveDataFitting.GetValue(t);
-			}
-
-			public void SetValue(int gridPointIndex, double value)
-			{
-				throw new System.InvalidOperationException();
-			}
-
-			public void Update(ILoggerStream loggerStream = null)
-			{
-				m_CurveDataFitting.Update(m_Maturities.Count, m_Maturities, m_Instruments, m_State, 0, 0, 1, 1);
-				m_State = GridPointCurve.State.Updated;
-			}
-
-			public bool TrySetInfoOutputDetailLevel(InfoOutputDetailLevel infoOutputDetailLevel)
-			{
-				return infoOutputDetailLevel == InfoOutputDetailLevel.Full;
-			}
-
-			public void FillInfoOutput(InfoOutput infoOutput, string categoryName = "General")
-			{
-				m_CurveDataFitting.FillInfoOutput(infoOutput, categoryName);
-			}
 		}
 
-		/// <summary>
-		/// The caller's extrapolator extends the curve on both sides.
-		/// </summary>
-		protected internal ForwardRateBootstrapTraits(GridPointCurve.Interpolator interpolator, GridPointCurve.Extrapolator extrapolator) : base(String.Empty)
+		protected override double GetZCBondValue(IRealValuedCurve rates, double t)
 		{
-			if(interpolator == null)
-			{
-				throw new ArgumentNullException("interpolator");
-			}
-			if(extrapolator == null)
-			{
-				throw new ArgumentNullException("extrapolator");
-			}
-
-			m_Name = new IdentifierString(string.Format("Forward rate representation: {0}; {1}", interpolator.Name, extrapolator.Name));
-			m_FittingQuality = interpolator.FittingQuality;
-
-			m_CreateMethod = new Func<DateTime, Currency, IBootstrapTraits>(
-				delegate(DateTime referenceDate, Currency currency)
-				{
-					if(currency == null)
-					{
-						throw new ArgumentNullException("currency");
-					}
-
-					IGridPointCurveFactory<IYieldCurveInstrument> gpcFactory = GridPointCurve.Factory.Create<IYieldCurveInstrument>(interpolator, extrapolator, extrapolator);
-					return new ExactCurve(referenceDate, currency, gpcFactory, this);
-				});
+			return Math.Exp(-rates.GetIntegral(0.0, t));
 		}
 
-		protected internal ForwardRateBootstrapTraits(YieldCurve.Parametrisation.ForwardRate parametrization) : base(String.Empty)
+		protected override double GetZeroRate(IRealValuedCurve rates, double t)
 		{
-			if(parametrization == null)
+			// The zero rate divides by t, so times within 1E-8 of zero are rejected.
+			if (Math.Abs(t) < 1E-8)
 			{
-				throw new ArgumentNullException("parametrization");
+				throw new ArgumentOutOfRangeException("t", string.Format(Dalvelix.BasicComponents.ExceptionMessages.ArgumentOutOfRangeGreater, "t", 0.0));
 			}
 
-			m_FittingQuality = parametrization.FittingQuality;
-			m_Name = new IdentifierString(string.Format("Forward rate representation: {0}", parametrization.Name));
-
-			m_CreateMethod = new Func<DateTime, Currency, IBootstrapTraits>(
-				delegate(DateTime referenceDate, Currency currency)
-				{
-					if(currency == null)
-					{
-						throw new ArgumentNullException("currency");
-					}
-
-					return new ParametricCurve(referenceDate, currency, parametrization, this);
-				});
+			return rates.GetIntegral(0.0, t) / t;
 		}
 
-		public override InfoOutputDetailLevel InfoOutputDetailLevel { get { return InfoOutputDetailLevel.Full; } }
-
-		public override bool TrySetInfoOutputDetailLevel(InfoOutputDetailLevel infoOutputDetailLevel)
+		protected override double GetForwardRate(IRealValuedCurve rates, double t)
 		{
-			return infoOutputDetailLevel == InfoOutputDetailLevel.Full;
-		}
-
-		public override void FillInfoOutput(InfoOutput infoOutput, string categoryName = "General")
-		{
-			InfoOutputPackage package = infoOutput.AcquirePackage(categoryName);
-
-			package.Add("Name", m_Name.String);
-			package.Add("Mode", "Forward rate");
-		}
-
-		public override IBootstrapTraits Create(System.DateTime referenceDate, Currency currency)
-		{
-			return m_CreateMethod(referenceDate, currency);
-		}
-
-		protected override IdentifierString GetLongName()
-		{
-			return m_Name;
-		}
-
-		protected override IdentifierString GetName()
-		{
-			return m_Name;
-		}
-
-		protected override FittingQuality GetFittingQuality()
-		{
-			return m_FittingQuality;
+			return rates.GetValue(t);
 		}
 
 		public static BootstrapTraits Create(GridPointCurve.Interpolator interpolator, GridPointCurve.Extrapolator extrapolator)
