@@ -26,7 +26,7 @@ namespace Dalvelix.Tests
             var a = new double[m * n];
             for (int i = 0; i < m; ++i)
                 for (int j = 0; j < n; ++j)
-                    for (int k = 0; k < n; ++k)
+                    for (int k = 0; k < Math.Min(m, n); ++k)
                         a[i + j * m] += u[i + k * m] * s[k] * vt[k + j * n];
             return a;
         }
@@ -85,6 +85,13 @@ namespace Dalvelix.Tests
             s = new double[3];
             Lapack.dbbsvd(false, 3, 3, 1, 1, new double[] { 0, 2, 1, 1, 2, 1, 1, 2, 0 }, s, null, null);
             Near(new[] { 2 + Math.Sqrt(2), 2, 2 - Math.Sqrt(2) }, s);
+
+            // More columns than rows: [1 1 0; 0 1 1] (kl = 0, ku = 1) has singular values sqrt3 and 1.
+            s = new double[2];
+            u = new double[4];
+            Lapack.dbbsvd(true, 2, 3, 0, 1, new double[] { 0, 1, 1, 1, 1, 0 }, s, u, vt);
+            Near(new[] { Math.Sqrt(3), 1 }, s);
+            Near(new double[] { 1, 0, 1, 1, 0, 1 }, Reconstruct(2, 3, u, s, vt));
         }
 
         [Fact]
@@ -124,6 +131,7 @@ namespace Dalvelix.Tests
             b = new double[] { 4, 10 };
             Lapack.dgesv(2, new double[] { 2, 4, 1, 3 }, b, new int[2]);
             Near(new double[] { 1, 2 }, b);
+            Assert.Throws<ArithmeticException>(() => Lapack.dgesv(2, new double[] { 1, 2, 2, 4 }, new double[] { 1, 1 }, new int[2]));
         }
 
         [Fact]

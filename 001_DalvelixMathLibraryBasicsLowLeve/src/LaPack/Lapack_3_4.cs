@@ -233,9 +233,9 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
             // Band storage leading dimension: kl sub-diagonals, ku super-diagonals and the
             // diagonal, e.g. kl=1, ku=2 gives 4 rows per column of a.
             int ldab = ku + kl + 1;
-            // The bidiagonal from dgbbrd is treated as upper, so the 'U' passed to dbdsqr assumes
-            // m >= n.
+            // dgbbrd always gives an upper bidiagonal, of order min(m,n).
             char uplo = 'U';
+            int order = Math.Min(m, n);
             // ncc is 0 so c is not referenced, but its leading dimension must still be at least 1.
             int ldc = 1;
 
@@ -255,7 +255,7 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
                 if (res != 0)
                     throw new ArithmeticException("Return value " + res + " in dgbbrd.");
                 // compute decomposition
-                _dbdsqr(ref uplo, ref n, ref ncvt, ref nru, ref ncc, (IntPtr)sp, (IntPtr)dp, (IntPtr)vtp, ref n, (IntPtr)up, ref m, IntPtr.Zero, ref ldc, (IntPtr)ep, ref res);
+                _dbdsqr(ref uplo, ref order, ref ncvt, ref nru, ref ncc, (IntPtr)sp, (IntPtr)dp, (IntPtr)vtp, ref n, (IntPtr)up, ref m, IntPtr.Zero, ref ldc, (IntPtr)ep, ref res);
                 // check result
                 if (res != 0)
                     throw new ArithmeticException("Return value " + res + " in dbdsqr.");
@@ -602,8 +602,7 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
         private static extern void _dgesv(ref Int32 n, ref Int32 nrhs, IntPtr a, ref Int32 lda, IntPtr ipiv, IntPtr b, ref Int32 ldb, ref Int32 info);
 
         /// <summary>
-        /// Single right-hand side; a is overwritten by its LU factors and b by the solution. info
-        /// is not checked, so a singular matrix does not throw.
+        /// Single right-hand side; a is overwritten by its LU factors and b by the solution.
         /// </summary>
         public unsafe void dgesv(int n, double[] a, double[] b, int[] ipivot)
         {
@@ -613,6 +612,8 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
                 fixed (int* ip = ipivot)
                 {
                     _dgesv(ref n, ref nrhs, (IntPtr)ap, ref lda, (IntPtr)ip, (IntPtr)bp, ref ldb, ref info);
+                    if (info != 0)
+                        throw new ArithmeticException("Return value " + info + " in dgesv.");
                 }
             }
         }
