@@ -123,6 +123,8 @@ namespace Dalvelix.Tests
             Assert.Equal(1, spline.GetValue(3), 12);
             Assert.Equal(7.0 / 6, spline.GetDerivative(0.5), 12);
             Assert.Equal(7.0 / 6, spline.GetIntegral(0, 2), 12);
+            Assert.Equal(1.5, spline.GetIntegral(0, 3), 12);
+            Assert.Equal(0, spline.GetIntegral(3, 3), 12);
             Assert.Equal("Cubic spline interpolation(Natural)", spline.LongName.String);
 
             // A set-up on 4 grid points, then on 9, keeps the coefficient arrays long enough.

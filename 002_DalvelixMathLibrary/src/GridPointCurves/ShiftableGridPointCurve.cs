@@ -21,8 +21,7 @@ namespace Dalvelix.MathLibrary.GridPointCurves
         private readonly List<double> m_Arguments = new List<double>();
         private readonly List<double> m_Values = new List<double>();
         private ShiftableGridPointCurveState m_State;
-        // The interpolation keeps these by reference; CubicSpline.GetIntegral reads one label past
-        // the count, so they hold spare room.
+        // The interpolation keeps these by reference.
         private double[] m_DoubleLabels;
         private double[] m_DoubleValues;
 
@@ -91,8 +90,8 @@ namespace Dalvelix.MathLibrary.GridPointCurves
             int count = m_Arguments.Count;
             if (count < 2)
                 return;
-            ArrayMemoryPool.Realloc(ref m_DoubleLabels, count + 1, 5);
-            ArrayMemoryPool.Realloc(ref m_DoubleValues, count + 1, 5);
+            ArrayMemoryPool.Realloc(ref m_DoubleLabels, count, 5);
+            ArrayMemoryPool.Realloc(ref m_DoubleValues, count, 5);
             m_Arguments.CopyTo(m_DoubleLabels);
             m_Values.CopyTo(m_DoubleValues);
             m_Interpolation.ReInitialize(m_DoubleLabels, m_DoubleValues, count, m_State);

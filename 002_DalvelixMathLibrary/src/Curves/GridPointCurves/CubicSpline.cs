@@ -69,8 +69,9 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
             double rightGridPoint = m_DoubleLabels[nonLastLeftGridIndex + 1];
 
             // Whole intervals up to the last grid point not beyond upperBound are added as
-            // antiderivative differences, and the start moves to the next grid point.
-            while (nonLastLeftGridIndex < m_GridPointCount - 1 && m_DoubleLabels[nonLastLeftGridIndex + 1] <= upperBound)
+            // antiderivative differences, and the start moves to the next grid point; the last
+            // interval is left to the partial step below.
+            while (nonLastLeftGridIndex < m_GridPointCount - 2 && m_DoubleLabels[nonLastLeftGridIndex + 1] <= upperBound)
             {
                 double currentPart = rightGridPoint - leftGridPoint;
                 integral += currentPart * (m_Values[nonLastLeftGridIndex] + currentPart * (m_CoefficientsB[nonLastLeftGridIndex] / 2 + currentPart * (m_CoefficientsC[nonLastLeftGridIndex] / 3 + currentPart * m_CoefficientsD[nonLastLeftGridIndex] / 4)));

@@ -176,7 +176,7 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
 
         double IRealValuedCurve.GetIntegral(double lowerBound, double upperBound)
         {
-            return m_Spline.GetIntegral(lowerBound, upperBound, GetLeftIndex(lowerBound));
+            return m_Spline.GetIntegral(lowerBound, upperBound, GetNonLastLeftIndex(lowerBound));
         }
 
         IDifferentiableCurveFitting IDifferentiableCurveFitting.GetDeepWrapperCopy()

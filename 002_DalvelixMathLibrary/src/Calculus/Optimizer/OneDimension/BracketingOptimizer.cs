@@ -133,9 +133,9 @@ namespace Dalvelix.MathLibrary.Calculus.Optimizer.OneDimension
                             }
                         case BracketingResultState.FlatBracketingTriple:
                             {
-                                // A flat triple is returned as a proper result at A, without
-                                // mapping A into the solving space.
-                                var result = new OneDimOptimizerResult(fa, bracketingTriple.A);
+                                // A flat triple is returned as a proper result at A, mapped
+                                // into the solving space.
+                                var result = new OneDimOptimizerResult(fa, m_ConstraintFunction.GetPointInSolvingSpace(bracketingTriple.A));
                                 SetResultProperties(result, OptimizerState.ProperResult, 1, evaluationsNeeded, double.NaN, double.NaN, double.NaN, double.NaN);
                                 return result;
                             }
