@@ -32,7 +32,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L1_MatrixProductWithAndWithoutTransposes()
+        public void MatrixProductWithAndWithoutTransposes()
         {
             // [1 2 3; 4 5 6] * [7 8; 9 10; 11 12] = [58 64; 139 154]
             var c = new double[] { 1, 1, 1, 1 };
@@ -44,13 +44,13 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L2_IndexOfSmallestAbsoluteValueIsOneBased()
+        public void IndexOfSmallestAbsoluteValueIsOneBased()
         {
             Assert.Equal(2, LowLevelMathLibrary.Level1BLAS.idamin(3, new double[] { 3, -1, 2 }));
         }
 
         [Fact]
-        public void L3_SingularValueDecompositionOfGeneralMatrix()
+        public void SingularValueDecompositionOfGeneralMatrix()
         {
             // [3 0; 4 5]: A^T A = [25 20; 20 25] has eigenvalues 45 and 5.
             var expected = new[] { Math.Sqrt(45), Math.Sqrt(5) };
@@ -73,7 +73,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L4_SingularValuesOfBandMatrix()
+        public void SingularValuesOfBandMatrix()
         {
             // Tridiagonal [2 1 0; 1 2 1; 0 1 2] in band storage (kl = ku = 1): eigenvalues 2+sqrt2, 2, 2-sqrt2.
             double[] band = { 0, 2, 1, 1, 2, 1, 1, 2, 0 };
@@ -95,7 +95,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L5_CholeskyFactorisationAndSolves()
+        public void CholeskyFactorisationAndSolves()
         {
             // [4 2; 2 3] = L L^T with L = [2 0; 1 sqrt2]; A [1 2]^T = [8 8]^T.
             var a = new double[] { 4, 2, 2, 3 };
@@ -113,7 +113,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L6_LUFactorisationAndSolves()
+        public void LUFactorisationAndSolves()
         {
             // [2 1; 4 3]: rows swapped, L = [1 0; 0.5 1], U = [4 3; 0 -0.5].
             var a = new double[] { 2, 4, 1, 3 };
@@ -135,7 +135,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L7_BandSolve()
+        public void BandSolve()
         {
             // [2 1 0; 1 2 1; 0 1 2] x = [4 8 8] gives x = [1 2 3]; two fill-in rows on top of each column.
             double[] band = { 0, 0, 2, 1, 0, 1, 2, 1, 0, 1, 2, 0 };
@@ -145,7 +145,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L8_TridiagonalFactorisationAndSolve()
+        public void TridiagonalFactorisationAndSolve()
         {
             double[] dl = { 1, 1 }, d = { 2, 2, 2 }, du = { 1, 1 }, du2 = new double[1], pivots = new double[3];
             Lapack.dgttrf(3, dl, d, du, du2, pivots);
@@ -155,7 +155,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L9_LeastSquares()
+        public void LeastSquares()
         {
             // Line c0 + c1 x through (0,0), (1,1), (2,1): normal equations give c0 = 1/6, c1 = 1/2.
             var b = new double[] { 0, 1, 1 };
@@ -164,7 +164,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L10_Balancing()
+        public void Balancing()
         {
             // [1 64; 1 1] scaled by D = diag(8, 1): D^-1 A D = [1 8; 8 1].
             int ilo, ihi;
@@ -182,7 +182,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void L11_EigenvaluesOfHessenbergMatrix()
+        public void EigenvaluesOfHessenbergMatrix()
         {
             // [1 2; 3 4] has eigenvalues (5 +- sqrt33)/2; [0 -2; 1 0] has +-i sqrt2, the positive first.
             double[] wr = new double[2], wi = new double[2];

@@ -40,7 +40,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void M1_MatrixGivesStorageBackOnceAndChecksShapes()
+        public void MatrixGivesStorageBackOnceAndChecksShapes()
         {
             var matrix = new SmallMatrix(37, 41);
             double[] data = matrix.Data;
@@ -67,7 +67,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void M2_BrentOptimizerFindsMinimumWithAndWithoutInitialGuess()
+        public void BrentOptimizerFindsMinimumWithAndWithoutInitialGuess()
         {
             var optimizer = NewOptimizer(x => (x - 2) * (x - 2) + 1);
             OneDimOptimizerResult result = optimizer.FindMinimum();
@@ -86,7 +86,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void M2_BrentOptimizerOutcomesWithoutProperBracket()
+        public void BrentOptimizerOutcomesWithoutProperBracket()
         {
             OneDimOptimizerResult flat = NewOptimizer(x => 5).FindMinimum();
             Assert.Equal(OptimizerState.ProperResult, flat.State);
@@ -114,7 +114,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void M3_NaturalCubicSplineValuesDerivativesIntegrals()
+        public void NaturalCubicSplineValuesDerivativesIntegrals()
         {
             var spline = (IDifferentiableCurveFitting)NewSpline();
             Assert.True(spline.IsOperable);
@@ -135,7 +135,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void M3_SharedSplineFollowsItsParent()
+        public void SharedSplineFollowsItsParent()
         {
             var parent = new CurveInterpolationCubicSpline();
             Assert.Throws<ArgumentNullException>(() => parent.Setup(null));
@@ -153,7 +153,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void M4_ConstantExtrapolationOnBothSides()
+        public void ConstantExtrapolationOnBothSides()
         {
             ICurveFitting spline = NewSpline();
             ICurveOneSideBuilder left = new CurveExtrapolationConstant(), right = new CurveExtrapolationConstant();

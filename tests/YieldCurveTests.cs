@@ -28,10 +28,10 @@ namespace Dalvelix.Tests
         private static readonly GridPointCurve.Extrapolator Constant = new GridPointCurve.Extrapolator(new CurveExtrapolationConstant());
 
         [Fact]
-        public void M5_GridPointCurveJoinsInterpolationAndExtrapolations()
+        public void GridPointCurveJoinsInterpolationAndExtrapolations()
         {
             IGridPointCurve<string> curve = GridPointCurve.Factory.Create<string>(NewSpline(), Constant, Constant).Create();
-            // Added out of order: the natural spline of M3 through (0,0), (1,1), (2,0), (3,1).
+            // Added out of order: the natural spline of the cubic spline test, through (0,0), (1,1), (2,0), (3,1).
             Assert.Equal(0, curve.Add("c", 2, 0));
             curve.Update();
             Assert.False(curve.IsOperable);
@@ -73,7 +73,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void F1_DiscountFactorCurve()
+        public void DiscountFactorCurve()
         {
             BootstrapTraits traits = YieldCurve.Representation.Create(NewSpline(), Constant, YieldCurve.Representation.Mode.DiscountFactor);
             // With the anchor (0, 1) the prices lie on the line P(t) = 1 - 0.04 t, which the natural spline keeps.
@@ -103,7 +103,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void F2_ZeroRateCurve()
+        public void ZeroRateCurve()
         {
             BootstrapTraits traits = YieldCurve.Representation.Create(NewSpline(), Constant, YieldCurve.Representation.Mode.ZeroRate);
             // Zero rates 0.03, 0.04, 0.05 at 1, 2, 3 lie on r(t) = 0.02 + 0.01 t, so f(t) = 0.02 + 0.02 t inside.
@@ -123,7 +123,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void F3_ForwardRateCurve()
+        public void ForwardRateCurve()
         {
             BootstrapTraits traits = YieldCurve.Representation.Create(NewSpline(), Constant, YieldCurve.Representation.Mode.ForwardRate);
             IBootstrapTraits curve = traits.Create(ReferenceDate, Euro);
@@ -224,7 +224,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void F4_ParametricCurvesOfTheThreeKinds()
+        public void ParametricCurvesOfTheThreeKinds()
         {
             BootstrapTraits[] kinds =
             {
@@ -251,7 +251,7 @@ namespace Dalvelix.Tests
         }
 
         [Fact]
-        public void F5_SharedConstructionFactories()
+        public void SharedConstructionFactories()
         {
             Assert.NotNull(YieldCurve.Discounting);
             Assert.NotNull(YieldCurve.Forward);
