@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security;
 using Dalvelix.MathLibrary.Basics.BLAS;
-using Dalvelix.MathLibrary.Basics.LowLevel.BLAS;
 
 namespace Dalvelix.MathLibrary.Basics.LowLevel.BLAS
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Security;
 using Dalvelix.BasicComponents;
 using Dalvelix.MathLibrary.Basics.BLAS;
-using Dalvelix.MathLibrary.Basics.LowLevel.LaPack;
 
 namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
 {
@@ -240,30 +239,30 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.LaPack
             int ldc = 1;
 
             // temporary storage
-            double[] e = ArrayMemoryPool.New<double>(2 * Math.Max(n, m) + 2 * n);
+            double[] work = ArrayMemoryPool.New<double>(2 * Math.Max(n, m) + 2 * n);
             // This array takes the off-diagonal of the bidiagonal from dgbbrd and passes it into
             // dbdsqr.
-            double[] d = ArrayMemoryPool.New<double>(Math.Max(n, m));
+            double[] e = ArrayMemoryPool.New<double>(Math.Max(n, m));
 
-            fixed (double* ap = a, sp = s, up = u, vtp = vt, ep = e, dp = d)
+            fixed (double* ap = a, sp = s, up = u, vtp = vt, workp = work, ep = e)
             {
                 // The diagonal is written straight into s, and dbdsqr then refines it in place
                 // into the singular values.
-                _dgbbrd(ref vect, ref m, ref n, ref ncc, ref kl, ref ku, (IntPtr)ap, ref ldab, (IntPtr)sp, (IntPtr)dp, (IntPtr)up, ref m,
-                    (IntPtr)vtp, ref n, IntPtr.Zero, ref ldc, (IntPtr)ep, ref res);
+                _dgbbrd(ref vect, ref m, ref n, ref ncc, ref kl, ref ku, (IntPtr)ap, ref ldab, (IntPtr)sp, (IntPtr)ep, (IntPtr)up, ref m,
+                    (IntPtr)vtp, ref n, IntPtr.Zero, ref ldc, (IntPtr)workp, ref res);
                 // check result
                 if (res != 0)
                     throw new ArithmeticException("Return value " + res + " in dgbbrd.");
                 // compute decomposition
-                _dbdsqr(ref uplo, ref order, ref ncvt, ref nru, ref ncc, (IntPtr)sp, (IntPtr)dp, (IntPtr)vtp, ref n, (IntPtr)up, ref m, IntPtr.Zero, ref ldc, (IntPtr)ep, ref res);
+                _dbdsqr(ref uplo, ref order, ref ncvt, ref nru, ref ncc, (IntPtr)sp, (IntPtr)ep, (IntPtr)vtp, ref n, (IntPtr)up, ref m, IntPtr.Zero, ref ldc, (IntPtr)workp, ref res);
                 // check result
                 if (res != 0)
                     throw new ArithmeticException("Return value " + res + " in dbdsqr.");
             }
             // register unneeded memory in ArrayMemoryPool
+            ArrayMemoryPool.RegisterObject(work);
+            // If either native call throws, work and e are not returned to the pool.
             ArrayMemoryPool.RegisterObject(e);
-            // If either native call throws, e and d are not returned to the pool.
-            ArrayMemoryPool.RegisterObject(d);
         }
         #endregion
 

@@ -32,8 +32,7 @@ namespace Dalvelix.MathLibrary.Basics.LowLevel.MKL
             fixed (double* xp = x)
             {
                 int incX = 1;
-                int res = _idamin(ref n, (IntPtr)xp, ref incX);
-                return res;
+                return _idamin(ref n, (IntPtr)xp, ref incX);
             }
         }
     }
