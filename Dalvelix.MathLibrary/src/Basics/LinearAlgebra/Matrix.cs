@@ -4,12 +4,6 @@ using Dalvelix.BasicComponents;
 
 namespace Dalvelix.MathLibrary.Basics.LinearAlgebra
 {
-    #region Using Directives
-
-    
-
-    #endregion
-
     /// <summary>
     /// Derived types fill the counts and m_Data. Dispose releases m_Data to ArrayMemoryPool.
     /// </summary>

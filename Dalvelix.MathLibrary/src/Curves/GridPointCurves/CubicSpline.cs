@@ -38,7 +38,7 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
             m_GridPointCount = gridPointCount;
         }
 
-        public void GetsCoefficientsReferences(out double[] coefficientsB, out double[] coefficientsC, out double[] coefficientsD)
+        public void GetCoefficientsReferences(out double[] coefficientsB, out double[] coefficientsC, out double[] coefficientsD)
         {
             int numberOfIntervals = m_GridPointCount - 1;
             // C needs n entries for the solve, since ReInitialize writes C[n-1].

@@ -237,56 +237,55 @@ namespace Dalvelix.MathLibrary.Curves.GridPointCurves
             double[] coefficientsB;
             double[] coefficientsC;
             double[] coefficientsD;
-            m_Spline.GetsCoefficientsReferences(out coefficientsB, out coefficientsC, out coefficientsD);
-            int numberOfGridPoints = gridPointCount;
-            int numberOfIntervals = numberOfGridPoints - 1;
-            double gridPointCountCore;
+            m_Spline.GetCoefficientsReferences(out coefficientsB, out coefficientsC, out coefficientsD);
+            int numberOfIntervals = gridPointCount - 1;
+            double gridPointDelta;
             // The LU factorization depends only on the label spacing and the boundary condition,
             // so it is reused when only values change.
             if (m_ParameterChanged || (state & ShiftableGridPointCurveState.LabelsChanged) == ShiftableGridPointCurveState.LabelsChanged)
             {
                 m_ParameterChanged = false;
-                ArrayMemoryPool.Realloc(ref m_DiagonalElements, numberOfGridPoints, 5);
+                ArrayMemoryPool.Realloc(ref m_DiagonalElements, gridPointCount, 5);
                 ArrayMemoryPool.Realloc(ref m_SubDiagonalElements, numberOfIntervals, 5);
                 ArrayMemoryPool.Realloc(ref m_SuperDiagonalElements, numberOfIntervals, 5);
                 // The second super-diagonal holds dgttrf fill-in from pivoting and needs n-2
                 // entries; with two grid points that length is zero.
                 ArrayMemoryPool.Realloc(ref m_SecondSuperDiagonalElements, numberOfIntervals - 1, 5);
-                ArrayMemoryPool.Realloc(ref m_PivotIndices, numberOfGridPoints, 5);
-                // This variable holds the previous interval width h[i-1], not a count.
-                gridPointCountCore = doubleLabels[1] - doubleLabels[0];
+                ArrayMemoryPool.Realloc(ref m_PivotIndices, gridPointCount, 5);
+                // This variable holds the previous interval width h[i-1].
+                gridPointDelta = doubleLabels[1] - doubleLabels[0];
                 for (int nonLastLeftIndex = 1; nonLastLeftIndex < numberOfIntervals; ++nonLastLeftIndex)
                 {
                     double currentGridPointDelta = doubleLabels[nonLastLeftIndex + 1] - doubleLabels[nonLastLeftIndex];
-                    m_SubDiagonalElements[nonLastLeftIndex - 1] = gridPointCountCore;
+                    m_SubDiagonalElements[nonLastLeftIndex - 1] = gridPointDelta;
                     // Interior row i reads h[i-1], 2(h[i-1]+h[i]), h[i]; for labels 0,1,3 the row
                     // for index 1 is 1, 6, 2.
-                    m_DiagonalElements[nonLastLeftIndex] = 2 * (gridPointCountCore + currentGridPointDelta);
+                    m_DiagonalElements[nonLastLeftIndex] = 2 * (gridPointDelta + currentGridPointDelta);
                     m_SuperDiagonalElements[nonLastLeftIndex] = currentGridPointDelta;
-                    gridPointCountCore = currentGridPointDelta;
+                    gridPointDelta = currentGridPointDelta;
                 }
                 m_BoundaryCondition.GetRemainingMatrixElements(out m_DiagonalElements[0], out m_SuperDiagonalElements[0], out m_SubDiagonalElements[gridPointCount - 2], out m_DiagonalElements[numberOfIntervals]);
-                LinearEquations.dgttrf(numberOfGridPoints, m_SubDiagonalElements, m_DiagonalElements, m_SuperDiagonalElements, m_SecondSuperDiagonalElements, m_PivotIndices);
+                LinearEquations.dgttrf(gridPointCount, m_SubDiagonalElements, m_DiagonalElements, m_SuperDiagonalElements, m_SecondSuperDiagonalElements, m_PivotIndices);
             }
-            gridPointCountCore = doubleLabels[1] - doubleLabels[0];
+            gridPointDelta = doubleLabels[1] - doubleLabels[0];
             for (int index = 1; index < numberOfIntervals; ++index)
             {
                 double currentGridPointDelta = doubleLabels[index + 1] - doubleLabels[index];
                 // Right-hand side 3(slope right - slope left); for values 0,1,5 at labels 0,1,3
                 // this gives 3(2-1)=3.
-                coefficientsC[index] = 3 * ((values[index + 1] - values[index]) / currentGridPointDelta - (values[index] - values[index - 1]) / gridPointCountCore);
-                gridPointCountCore = currentGridPointDelta;
+                coefficientsC[index] = 3 * ((values[index + 1] - values[index]) / currentGridPointDelta - (values[index] - values[index - 1]) / gridPointDelta);
+                gridPointDelta = currentGridPointDelta;
             }
             m_BoundaryCondition.GetRemainingRightHandSideElements(out coefficientsC[0], out coefficientsC[numberOfIntervals]);
             // After the solve, coefficientsC holds the second-order coefficients c[i] in place.
-            LinearEquations.dgttrs(MatrixTransposeState.NoTranspose, numberOfGridPoints, 1, m_SubDiagonalElements, m_DiagonalElements, m_SuperDiagonalElements, m_SecondSuperDiagonalElements, m_PivotIndices, coefficientsC);
+            LinearEquations.dgttrs(MatrixTransposeState.NoTranspose, gridPointCount, 1, m_SubDiagonalElements, m_DiagonalElements, m_SuperDiagonalElements, m_SecondSuperDiagonalElements, m_PivotIndices, coefficientsC);
             for (int index = 0; index < numberOfIntervals; ++index)
             {
-                gridPointCountCore = doubleLabels[index + 1] - doubleLabels[index];
+                gridPointDelta = doubleLabels[index + 1] - doubleLabels[index];
                 // d and b follow from the continuity of value and curvature at the right end of
                 // each interval.
-                coefficientsD[index] = (coefficientsC[index + 1] - coefficientsC[index]) / (3 * gridPointCountCore);
-                coefficientsB[index] = (values[index + 1] - values[index]) / gridPointCountCore - gridPointCountCore * (2 * coefficientsC[index] + coefficientsC[index + 1]) / 3;
+                coefficientsD[index] = (coefficientsC[index + 1] - coefficientsC[index]) / (3 * gridPointDelta);
+                coefficientsB[index] = (values[index + 1] - values[index]) / gridPointDelta - gridPointDelta * (2 * coefficientsC[index] + coefficientsC[index + 1]) / 3;
             }
             m_GridPointChanged = false;
         }

@@ -122,14 +122,14 @@ namespace Dalvelix.MathLibrary.Calculus.Optimizer.OneDimension
                     {
                         case BracketingResultState.ProperResult:
                             {
-                                double double_a, double_b, double_c;
+                                double solvingSpaceA, solvingSpaceB, solvingSpaceC;
                                 // Only A goes through the initializing evaluation, which also
                                 // gives fa again; B and C are only mapped into the solving space.
-                                if (!m_ConstraintFunction.EvaluatingInitialization(bracketingTriple.A, out double_a, out fa))
+                                if (!m_ConstraintFunction.EvaluatingInitialization(bracketingTriple.A, out solvingSpaceA, out fa))
                                     throw new Exception(string.Format(CultureInfo.InvariantCulture, ExceptionMessages.ObjectIsInvalid, "Constraint function", "Initialization with " + bracketingTriple.A));
-                                double_b = m_ConstraintFunction.GetPointInSolvingSpace(bracketingTriple.B);
-                                double_c = m_ConstraintFunction.GetPointInSolvingSpace(bracketingTriple.C);
-                                return FindMinimum(double_a, fa, double_b, fb, double_c, fc, evaluationsNeeded);
+                                solvingSpaceB = m_ConstraintFunction.GetPointInSolvingSpace(bracketingTriple.B);
+                                solvingSpaceC = m_ConstraintFunction.GetPointInSolvingSpace(bracketingTriple.C);
+                                return FindMinimum(solvingSpaceA, fa, solvingSpaceB, fb, solvingSpaceC, fc, evaluationsNeeded);
                             }
                         case BracketingResultState.FlatBracketingTriple:
                             {
@@ -169,8 +169,7 @@ namespace Dalvelix.MathLibrary.Calculus.Optimizer.OneDimension
                                         result = new OneDimOptimizerResult(fb, m_ConstraintFunction.GetPointInSolvingSpace(bracketingTriple.B));
                                     }
                                 }
-                                double error = topDist;
-                                SetResultProperties(result, OptimizerState.NoBracketingTripleFound, 1, evaluationsNeeded, double.NaN, double.NaN, error, double.NaN);
+                                SetResultProperties(result, OptimizerState.NoBracketingTripleFound, 1, evaluationsNeeded, double.NaN, double.NaN, topDist, double.NaN);
                                 return result;
                             }
                     }
